@@ -6,7 +6,6 @@ using UnityEngine.VFX;
 using UnityEngine.InputSystem;
 using DG.Tweening;
 using Cinemachine;
-using BehaviorBricks;
 
 /// <summary>
 /// Boss state machine: Update dispatches on _state, and each handler sets the next state itself;

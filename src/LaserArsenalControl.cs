@@ -97,7 +97,7 @@ public class LaserArsenalControl : MonoBehaviour
 
     #endregion
     #region LaserSetter
-    public void LoadFromDataAsset(LaserParameters laserParameters, bool resetToDefaultfirst)
+    public void LoadFromDataAsset(LaserParameters laserParameters, bool resetToDefaultfirst = true)
     {
         if (resetToDefaultfirst)
         {
