@@ -178,10 +178,10 @@ public class AIController : MonoBehaviour
                 Shoot();
                 break;
             case Attack.LaserAtPlayer:
-                ShootLaserAtPlayerFast();
+                ShootLaserAtPlayer();
                 break;
             case Attack.LaserAtPlayerFast:
-                ShootLaserAtPlayer();
+                ShootLaserAtPlayerFast();
                 break;
             case Attack.LaserAtPlayerBig:
                 ShootLaserAtPlayerBig();
@@ -355,8 +355,8 @@ public class AIController : MonoBehaviour
     {
         yield return new WaitForSeconds(seconds);
 
-        // Loads the four-laser asset but fires eight lasers from it with a random spin direction.
-        _laserArsenalControl.LoadFromDataAsset(FourSpinningLasersParameters);
+        // Loads the eight-laser asset and fires eight lasers with a random spin direction.
+        _laserArsenalControl.LoadFromDataAsset(EightSpinningLasersParameters);
         _laserArsenalControl.TemplateLaser.RotationSpeed *= Mathf.Sign(UnityEngine.Random.Range(-1f, 1f));
         _laserArsenalControl.ShootLasersRegularOffset(8);
     }
