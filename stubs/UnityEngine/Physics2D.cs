@@ -112,6 +112,10 @@ namespace UnityEngine
 
             foreach (var (a, b) in started)
             {
+                if (!a.enabled || !b.enabled)
+                {
+                    continue;
+                }
                 if (a.isTrigger || b.isTrigger)
                 {
                     a.gameObject.SendMessage("OnTriggerEnter2D", b);
