@@ -62,6 +62,7 @@ public static class Scenes
         shooting.ShootingStartLocation = Make("ShootingStartLocation", player.transform).transform;
         shooting.BulletPrefab = Bullet(prefabs, "PlayerBullet", "Boss", 750);
         shooting.BulletPrefab.AddComponent<PlayerBullet>();
+        shooting.BulletPrefab.GetComponent<Projectile>().Damage = 2;
         if (android)
         {
             player.AddComponent<PlayerControllerAndroid>();

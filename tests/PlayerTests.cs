@@ -45,7 +45,7 @@ public class PlayerTests : SceneTest
         Assert.True(Source("PlayerShoot").isPlaying);
         Run("wait 1.05", "input Shoot 0", "wait 1");
 
-        Assert.Equal(95, Menu.Boss.GetComponent<Health>().HP);
+        Assert.Equal(90, Menu.Boss.GetComponent<Health>().HP);
         Assert.Null(Object.FindObjectOfType<PlayerBullet>());
     }
 
