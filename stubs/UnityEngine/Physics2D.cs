@@ -57,7 +57,10 @@ namespace UnityEngine
         {
             var colliders = Colliders();
             var blocked = new HashSet<(Collider2D, Collider2D)>();
-            foreach (var body in Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList())
+            var bodies = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList();
+            var moving = new HashSet<GameObject>(bodies.Select(b => b.gameObject));
+            var solids = colliders.Where(c => !c.isTrigger && !moving.Contains(c.gameObject)).ToList();
+            foreach (var body in bodies)
             {
                 body.velocity += body._force * deltaTime;
                 body._force = Vector2.zero;
@@ -70,7 +73,7 @@ namespace UnityEngine
                 float travel = distance;
                 foreach (var own in colliders.Where(c => c.gameObject == body.gameObject && !c.isTrigger))
                 {
-                    foreach (var other in colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null))
+                    foreach (var other in solids)
                     {
                         float hit = Sweep(own.bounds.center, own.bounds.extents, delta / distance, distance, other.bounds);
                         if (hit >= -_skin)
@@ -94,7 +97,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (a.gameObject == b.gameObject || (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null))
+                    if (a.gameObject == b.gameObject || (!moving.Contains(a.gameObject) && !moving.Contains(b.gameObject)))
                     {
                         continue;
                     }
