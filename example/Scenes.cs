@@ -54,13 +54,13 @@ public static class Scenes
         var player = Make("Player", tag: "Player", x: -6);
         player.AddComponent<Rigidbody2D>();
         player.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
-        var playerHealth = With(player.AddComponent<Health>(), ("_maxHP", 10f), ("_damagedInvulnerabilityTime", 1f));
+        var playerHealth = With(player.AddComponent<Health>(), ("_maxHP", 10f), ("_startHP", 10f), ("_damagedInvulnerabilityTime", 1f));
         playerHealth.Events._DamageTakenEvents.OnDied.AddListener(_ => menu.ShowLoseScreen());
         player.AddComponent<VisualEffect>().SetVector4("PlayerColor", new Color(0.2f, 0.9f, 0.3f));
-        With(player.AddComponent<PlayerMovement>(), ("_movementSpeed", 300f));
+        With(player.AddComponent<PlayerMovement>(), ("_movementSpeed", 6f));
         var shooting = player.AddComponent<ShootingSystem>();
         shooting.ShootingStartLocation = Make("ShootingStartLocation", player.transform).transform;
-        shooting.BulletPrefab = Bullet(prefabs, "PlayerBullet", "Boss", 750);
+        shooting.BulletPrefab = Bullet(prefabs, "PlayerBullet", "Boss", 15);
         shooting.BulletPrefab.AddComponent<PlayerBullet>();
         shooting.BulletPrefab.GetComponent<Projectile>().Damage = 2;
         if (android)
@@ -78,7 +78,7 @@ public static class Scenes
         var boss = Make("Boss", tag: "Boss", active: false);
         menu.Boss = boss;
         boss.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-        var bossHealth = With(boss.AddComponent<Health>(), ("_maxHP", 100f), ("_damagedInvulnerabilityTime", 0.1f));
+        var bossHealth = With(boss.AddComponent<Health>(), ("_maxHP", 100f), ("_startHP", 100f), ("_damagedInvulnerabilityTime", 0.1f));
         bossHealth.Events._DamageTakenEvents.OnDied.AddListener(_ => menu.ShowWinScreen());
         var body = Effect("Body", boss, ("Color", (Vector4)new Color(0.3f, 0.5f, 1f)));
         menu.BossBody = body;
@@ -88,7 +88,7 @@ public static class Scenes
             ("_angerCurve", new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(0.25f, 1), new Keyframe(0.75f, 0), new Keyframe(1, 0.5f))));
         var bossShooting = boss.AddComponent<ShootingSystem>();
         bossShooting.ShootingStartLocation = boss.transform;
-        bossShooting.BulletPrefab = Bullet(prefabs, "BossBullet", "Player", 400);
+        bossShooting.BulletPrefab = Bullet(prefabs, "BossBullet", "Player", 8);
         var arsenal = With(boss.AddComponent<LaserArsenalControl>(), ("LaserPrefab", Laser("Laser", prefabs).gameObject),
             ("_templateLaser", Laser("TemplateLaser", boss)), ("_defaultLaser", Laser("DefaultLaser", boss)));
         var spawnAreas = Make("SpawnAreas");

@@ -140,6 +140,7 @@ public class AIController : MonoBehaviour
         Color originalColor = _body.GetVector4("Color");
         Color fadeOutColor = originalColor;
         originalColor.a = 0;
+        _body.SetVector4("Color", originalColor);
 
         Tween fadeTween = DOTween.To(() => _body.GetVector4("Color"), x => _body.SetVector4("Color", x), fadeOutColor, 3.0f);
         // Player input is enabled only after the fade, so the player cannot act during the intro.

@@ -336,16 +336,17 @@ public class Health : MonoBehaviour
 
     #region UNITY_FUNCTIONS
     /// <summary>
-    /// Starts at MaxHP, not StartHP.
+    /// Starts at StartHP, with the dealer count set in the inspector.
     /// </summary>
     void Start()
     {
-        ResetHP();
+        ResetHPToStartHP();
+        SetDamageOverTimeDealerCount(DamageOverTimeDealersCount);
     }
 
     /// <summary>
     /// A dead object is healed only when healing on death is enabled and both AllowRevive and
-    /// ReviveFromHeal are set. Even then, _isDead is left unchanged here.
+    /// ReviveFromHeal are set, and the heal then revives it.
     /// </summary>
     public void Heal(float heal, GameObject healer = null)
     {
@@ -381,6 +382,10 @@ public class Health : MonoBehaviour
         SetHP(HP + heal);
         // Reports the requested heal, not the HP actually gained after clamping.
         InvokeOnHealEventsAndActions(healer, oldHP, heal);
+        if (_isDead)
+        {
+            ReviveInternal(new RevivalInfo(this, healer, oldHP, HP));
+        }
     }
     /// <summary>
     /// Revives whether or not the object is dead, and clears the dead flag.
@@ -474,7 +479,7 @@ public class Health : MonoBehaviour
         if (HP <= 0)
         {
             // Die runs on every hit that leaves HP at or below 0, so a hit after death can run it
-            // again.
+            // again; only the first marks the object dead and raises OnDied.
             Die(damageInfo);
         }
 
@@ -498,8 +503,8 @@ public class Health : MonoBehaviour
             Debug.Log(this.gameObject.name + " has died!");
         }
 
-        // Death is recorded, and OnDied raised, only while DisableDamageOnDeath is set.
-        if (_flags.DisableDamageOnDeath)
+        // Death is recorded, and OnDied raised, once until a revive.
+        if (!_isDead)
         {
             Events._DamageTakenEvents.OnDied.Invoke(damageInfo);
 
@@ -591,7 +596,8 @@ public class Health : MonoBehaviour
         SetCountAndResizeCoroutinesAndEvents(count, ref DamageOverTimeDealersCount, ref _damageOverTimeDealersCount, ref _damageOverTimeCoroutine, ref _onDamageOverTime, ref _onDamageOverTimeStarted, ref _onDamageOverTimeStopped);
     }
     /// <summary>
-    /// Keeps four parallel arrays sized to newCount. Growing fills the new slots with fresh events.
+    /// Keeps four parallel arrays sized to newCount. Growing fills the empty new slots with fresh
+    /// events, so events set in the inspector keep their listeners.
     /// Shrinking stops the cut coroutines and drops their listeners. editorCountRef is reset only
     /// when the count is negative.
     /// </summary>
@@ -618,9 +624,9 @@ public class Health : MonoBehaviour
             for (int i = countRef; i < newCount; ++i)
             {
                 coroutines[i] = null;
-                onDo[i] = new();
-                onStarted[i] = new();
-                onStopped[i] = new();
+                onDo[i] ??= new();
+                onStarted[i] ??= new();
+                onStopped[i] ??= new();
             }
         }
         else if (delta > 0)

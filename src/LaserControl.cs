@@ -152,8 +152,14 @@ public class LaserControl : MonoBehaviour, IDamageDealer
         }
 
         StopCoroutine(ShootingCoroutine);
+        if (!_isAnticipating)
+        {
+            SoundContainer.ActiveInstance.StopSound("Laser");
+        }
         _isAnticipating = false;
         ShootingCoroutine = null;
+        _VFX.SetBool("HitAlive", false);
+        OnLaserStopped.Invoke(this);
     }
 
     public bool IsShooting()

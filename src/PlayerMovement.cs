@@ -21,9 +21,8 @@ public class PlayerMovement : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // Scaled by fixedDeltaTime: speed 10 with the default 0.02 step gives 0.2 units per
-        // second.
-        _rigidbody2D.velocity = _inputVelocity * Time.fixedDeltaTime;
+        // Velocity is in units per second, so speed 10 moves the body 10 units a second.
+        _rigidbody2D.velocity = _inputVelocity;
     }
 
     public void Move(Vector2 direction)

@@ -67,9 +67,9 @@ public class Projectile : MonoBehaviour, IDamageDealer
 
     private void FixedUpdate()
     {
-        // _direction is not normalised, so its length scales speed; length 1 and speed 10 give 0.2
+        // _direction is not normalised, so its length scales speed; length 1 and speed 10 give 10
         // units per second.
-        _rigidbody2D.velocity = _direction * _speed * Time.fixedDeltaTime;
+        _rigidbody2D.velocity = _direction * _speed;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

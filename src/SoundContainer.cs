@@ -63,7 +63,7 @@ public class SoundContainer : MonoBehaviour
 
     void OnDestroy()
     {
-        if (activeInstance == null)
+        if (activeInstance == this)
             activeInstance = null;
     }
 

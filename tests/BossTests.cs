@@ -29,11 +29,14 @@ public class BossTests : SceneTest
     [Fact]
     public void IntroFadesThenEnablesInputAndTheAngerZoomsScreamsAndWobbles()
     {
-        Run("click Menu StartGame", "wait 2.9");
+        Run("click Menu StartGame", "wait 1");
+        Assert.InRange(Effect("_body").GetVector4("Color").w, 0.3f, 0.8f);
+        Run("wait 1.9");
         Assert.False(Object.FindObjectOfType<PlayerInput>().enabled);
 
         Run("wait 0.15");
         Assert.True(Object.FindObjectOfType<PlayerInput>().enabled);
+        Assert.Equal(1, Effect("_body").GetVector4("Color").w);
         Assert.True(Source("Scream").isPlaying);
         int wobbles = 0;
         bool high = false, zoomedIn = false;
@@ -90,6 +93,20 @@ public class BossTests : SceneTest
         Assert.Empty(FiringLasers);
         Assert.Equal(32, Field<List<LaserControl>>(Arsenal, "_inactiveLasers").Count);
         Assert.False(Source("Laser").isPlaying);
+    }
+
+    [Fact]
+    public void ALaserStoppedWhileFiringStopsItsSoundAndGoesBackToThePool()
+    {
+        Fight(Attack.LaserAtPlayer);
+        var laser = Assert.Single(FiringLasers);
+        Run("wait 1.2");
+
+        laser.StopShooting();
+
+        Assert.False(Source("Laser").isPlaying);
+        Assert.False(laser.GetComponent<VisualEffect>().GetBool("HitAlive"));
+        Assert.Empty(FiringLasers);
     }
 
     [Fact]

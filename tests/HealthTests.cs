@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 /// <summary>Health on a GameObject of its own, its Start and coroutines run by the player loop.</summary>
@@ -18,6 +19,24 @@ public class HealthTests
     void SetHitWindow(float seconds)
     {
         typeof(Health).GetField("_damagedInvulnerabilityTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_health, seconds);
+    }
+
+    /// <summary>A second Health with these inspector values, started by the next frame.</summary>
+    static Health Configured(params (string name, object value)[] fields)
+    {
+        var health = new GameObject("Configured").AddComponent<Health>();
+        foreach (var (name, value) in fields)
+        {
+            typeof(Health).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(health, value);
+        }
+        Engine.Frame();
+        return health;
+    }
+
+    [Fact]
+    public void StartsAtTheStartHPSetInTheInspector()
+    {
+        Assert.Equal(6, Configured(("_startHP", 6f)).HP);
     }
 
     [Fact]
@@ -75,6 +94,22 @@ public class HealthTests
     }
 
     [Fact]
+    public void DeathWithDamageOnDeathAllowedStillMarksItDeadOnce()
+    {
+        int died = 0;
+        _health.Events._DamageTakenEvents.OnDied.AddListener(_ => died++);
+        _health.DisableDamageOnDeath = false;
+
+        _health.TakeDirectDamage(10);
+        Engine.Run(1.1f);
+        Assert.True(_health.TakeDirectDamage(1));
+        _health.Heal(4);
+
+        Assert.Equal(1, died);
+        Assert.Equal(0, _health.HP);
+    }
+
+    [Fact]
     public void DamageOverTimeTicksOnItsPeriod()
     {
         SetHitWindow(0.5f);
@@ -86,6 +121,21 @@ public class HealthTests
         Assert.Equal(8, _health.HP);
         Engine.Run(3);
         Assert.Equal(7, _health.HP);
+    }
+
+    [Fact]
+    public void DealersAndTheirEventsSetInTheInspectorWorkInABuiltGame()
+    {
+        int ticks = 0;
+        var onDamageOverTime = new UnityEvent();
+        onDamageOverTime.AddListener(() => ticks++);
+        var health = Configured(("DamageOverTimeDealersCount", 1), ("_onDamageOverTime", new[] { onDamageOverTime }),
+            ("_onDamageOverTimeStarted", new[] { new UnityEvent() }), ("_onDamageOverTimeStopped", new[] { new UnityEvent() }));
+
+        health.StartDamageOverTime(1, 1, 1);
+
+        Assert.Equal(9, health.HP);
+        Assert.Equal(1, ticks);
     }
 
     [Fact]
@@ -134,8 +184,10 @@ public class HealthTests
     }
 
     [Fact]
-    public void HealOnTheDeadNeedsReviveFromHeal()
+    public void HealOnTheDeadNeedsReviveFromHealAndRevivesIt()
     {
+        bool revived = false;
+        _health.Events._HealRecieved.OnRevived.AddListener(_ => revived = true);
         _health.TakeDirectDamage(10);
         _health.Heal(4);
         Assert.Equal(0, _health.HP);
@@ -144,6 +196,9 @@ public class HealthTests
         _health.ReviveFromHeal = true;
         _health.Heal(4);
         Assert.Equal(4, _health.HP);
+        Assert.True(revived);
+        Engine.Run(1.1f);
+        Assert.True(_health.TakeDirectDamage(1));
     }
 
     [Fact]

@@ -73,7 +73,7 @@ public class PlayerTests : SceneTest
         var bossGun = Menu.Boss.GetComponent<ShootingSystem>();
         bossGun.SetShootingDirection(new Vector2(-1, 0));
         bossGun.Shoot();
-        while (PlayerHealth.HP == 10)
+        for (int frame = 0; frame < 120 && PlayerHealth.HP == 10; frame++)
         {
             Engine.Frame();
         }
