@@ -138,7 +138,7 @@ public static class Scenes
     }
 
     /// <summary>Sets serialized fields, private ones too, by name.</summary>
-    static T With<T>(T target, params (string name, object value)[] fields)
+    public static T With<T>(T target, params (string name, object value)[] fields)
     {
         foreach (var (name, value) in fields)
         {

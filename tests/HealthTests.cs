@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
@@ -18,17 +17,13 @@ public class HealthTests
 
     void SetHitWindow(float seconds)
     {
-        typeof(Health).GetField("_damagedInvulnerabilityTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_health, seconds);
+        Scenes.With(_health, ("_damagedInvulnerabilityTime", seconds));
     }
 
     /// <summary>A second Health with these inspector values, started by the next frame.</summary>
     static Health Configured(params (string name, object value)[] fields)
     {
-        var health = new GameObject("Configured").AddComponent<Health>();
-        foreach (var (name, value) in fields)
-        {
-            typeof(Health).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(health, value);
-        }
+        var health = Scenes.With(new GameObject("Configured").AddComponent<Health>(), fields);
         Engine.Frame();
         return health;
     }
