@@ -138,11 +138,11 @@ public class AIController : MonoBehaviour
         _state = State.Idle;
 
         Color originalColor = _body.GetVector4("Color");
-        Color fadeOutColor = originalColor;
-        originalColor.a = 0;
-        _body.SetVector4("Color", originalColor);
+        Color transparentColor = originalColor;
+        transparentColor.a = 0;
+        _body.SetVector4("Color", transparentColor);
 
-        Tween fadeTween = DOTween.To(() => _body.GetVector4("Color"), x => _body.SetVector4("Color", x), fadeOutColor, 3.0f);
+        Tween fadeTween = DOTween.To(() => _body.GetVector4("Color"), x => _body.SetVector4("Color", x), originalColor, 3.0f);
         // Player input is enabled only after the fade, so the player cannot act during the intro.
         fadeTween.onComplete += HandleAngerSequence;
         fadeTween.onComplete += () => { FindObjectOfType<PlayerInput>().enabled = true; };
@@ -216,10 +216,10 @@ public class AIController : MonoBehaviour
     private void DoExplosives()
     {
         // Ten explosions, 0.2 s apart, take about 2 s in total.
-        StartCoroutine(DoExplisvesWithDelay(10, .2f));
+        StartCoroutine(DoExplosivesWithDelay(10, .2f));
     }
 
-    private IEnumerator DoExplisvesWithDelay(int count, float delay)
+    private IEnumerator DoExplosivesWithDelay(int count, float delay)
     {
         for (int i = 0; i < count; ++i)
         {
