@@ -83,41 +83,41 @@ public class SoundContainer : MonoBehaviour
 
     public void PlaySound(string name)
     {
-        Sound music = System.Array.Find(soundArray, x => x.name == name);
-        if (music == null)
+        Sound sound = System.Array.Find(soundArray, x => x.name == name);
+        if (sound == null)
         {
             Debug.Log("ERROR: Sound not found");
             return;
         }
 
         // Playing a sound that is already playing restarts it from the start.
-        music.audioSource.Play();
+        sound.audioSource.Play();
     }
 
     public void PlaySoundLooped(string name)
     {
-        Sound music = System.Array.Find(soundArray, x => x.name == name);
-        if (music == null)
+        Sound sound = System.Array.Find(soundArray, x => x.name == name);
+        if (sound == null)
         {
             Debug.Log("ERROR: Sound not found");
             return;
         }
 
         // The loop flag stays set, so later PlaySound calls on the same name also loop.
-        music.audioSource.loop = true;
-        music.audioSource.Play();
+        sound.audioSource.loop = true;
+        sound.audioSource.Play();
     }
 
     public void StopSound(string name)
     {
-        Sound music = System.Array.Find(soundArray, x => x.name == name);
-        if (music == null)
+        Sound sound = System.Array.Find(soundArray, x => x.name == name);
+        if (sound == null)
         {
             Debug.Log("ERROR: Sound not found");
             return;
         }
 
-        music.audioSource.Stop();
+        sound.audioSource.Stop();
     }
 
     public void SoundVolume(float volume)
