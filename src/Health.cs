@@ -175,12 +175,7 @@ public class Health : MonoBehaviour
         get { return _startHP; }
         set
         {
-            InvokeLogic();
-
-            void InvokeLogic()
-            {
-                _startHP = GetHPFromLogic(value);
-            }
+            _startHP = GetHPFromLogic(value);
         }
     }
 

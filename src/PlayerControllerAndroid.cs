@@ -58,7 +58,7 @@ public class PlayerControllerAndroid : MonoBehaviour
     public void OnShoot(InputValue value)
     {
         // Small stick deflections under 0.01 count as released.
-        _isShootPressed = value.Get<Vector2>().magnitude < 0.01f ? false : true;
+        _isShootPressed = value.Get<Vector2>().magnitude >= 0.01f;
         // The direction is set even when released; normalizing a zero vector gives a zero vector.
         _shootingSystem.SetShootingDirection(value.Get<Vector2>().normalized);
     }

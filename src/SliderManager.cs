@@ -16,7 +16,7 @@ public class SliderManager : MonoBehaviour
         {
             // Setting value here can trigger the slider's change callback, which sets and saves
             // the volume too.
-            volumeSlider.value = (float)0.5;
+            volumeSlider.value = 0.5f;
         }
 
         if (PlayerPrefs.HasKey("MusicVolume"))
@@ -25,7 +25,7 @@ public class SliderManager : MonoBehaviour
         }
         else
         {
-            musicSlider.value = (float)0.5;
+            musicSlider.value = 0.5f;
         }
     }
 
