@@ -200,12 +200,12 @@ public class LaserControl : MonoBehaviour, IDamageDealer
                 // Hits during the warning phase only set the visual length and do no damage.
                 if (!_isAnticipating)
                 {
-                    var component = hit.collider.gameObject.GetComponent<Health>();
-                    if (component && DamagesTags.Contains(component.gameObject.tag))
+                    var health = hit.collider.gameObject.GetComponent<Health>();
+                    if (health && DamagesTags.Contains(health.gameObject.tag))
                     {
                         // Called every frame while firing. The target's hit cooldown limits how
                         // often this actually lands.
-                        component.TakeDirectDamage(Damage);
+                        health.TakeDirectDamage(Damage);
                     }
                 }
 
